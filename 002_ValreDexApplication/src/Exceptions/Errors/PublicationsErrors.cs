@@ -1,0 +1,13 @@
+using ValreDex.Application.Abstractions.Messages;
+
+namespace ValreDex.Application.Exceptions.Errors
+{
+    /// <summary>
+    /// Publication lookup failures, numbered implicitly from zero in declaration order.
+    /// </summary>
+    public enum PublicationsErrors
+    {
+        NotFoundPublicationPackageItems,
+        InvalidPublicationId
+    }
+}

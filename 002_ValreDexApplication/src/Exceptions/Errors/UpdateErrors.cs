@@ -1,0 +1,12 @@
+using ValreDex.Application.Abstractions.Messages;
+
+namespace ValreDex.Application.Exceptions.Errors
+{
+    /// <summary>
+    /// Update retrieval failures. The sole member has the value zero, the enum default.
+    /// </summary>
+    public enum UpdateErrors
+    {
+        ErrorGettingUpdate
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValreDex.Model.Commom.Enums
+{
+    /// <summary>
+    /// Numeric values are fixed explicitly.
+    /// </summary>
+    public enum MessageType
+    {
+        Error = 0,
+        Success = 1,
+        Alert = 2
+    }
+}
