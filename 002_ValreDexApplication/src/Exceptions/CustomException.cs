@@ -21,7 +21,7 @@ namespace ValreDex.Application.Exceptions
         /// <summary>
         /// The enum name becomes the exception message, e.g. InvalidAccountId.
         /// </summary>
-        public CustomException(T error, Exception exception) : base(error.ToString(), exception)
+        public CustomException(T error, Exception exception = null) : base(error.ToString(), exception)
         {
             // The Enum constraint already guarantees this, so this check never throws.
             if (!typeof(T).IsEnum)

@@ -1,4 +1,5 @@
 using ValreDex.Data.Abstractions.Clients;
+using ValreDex.Data.Abstractions.Defaults;
 using Zentato.Network.Abstractions.Http.Interfaces;
 using Zentato.Network.Abstractions.Http.Interfaces.Policies;
 using Zentato.Network.Http;
@@ -28,7 +29,7 @@ namespace ValreDex.Data.Clients
 
         public UpdateFunctionNetworkClient(HttpClient client, IAuthProvider authProvider) : base(client, authProvider)
         {
-            BaseUri = "https://api.vendor.example";
+            BaseUri = Environment.GetEnvironmentVariable(nameof(ValreDexInternalDefaults.UpdateFunctionServiceUri)) ?? ValreDexInternalDefaults.UpdateFunctionServiceUri;
         }
     }
 }

@@ -14,5 +14,6 @@ namespace ValreDex.Model.Exceptions
         InvalidNotProgramPublicationPackageItems,
         InvalidComponentProductId,
         PublicationPackageItemsNotFound,
+        NotFoundPublicationPackageItems,
     }
 }

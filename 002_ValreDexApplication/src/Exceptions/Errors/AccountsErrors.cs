@@ -9,5 +9,6 @@ namespace ValreDex.Application.Exceptions.Errors
         ErrorGettingAccount,
         ErrorLoadingAccounts,
         InvalidAccountId,
+        AccountsNotFound,
     }
 }

@@ -1,5 +1,3 @@
-using ValreDex.Application.Abstractions.Messages;
-
 namespace ValreDex.Application.Exceptions.Errors
 {
     /// <summary>
@@ -33,6 +31,7 @@ namespace ValreDex.Application.Exceptions.Errors
         FileNotFoundException,
         ErrorMountingDownloaderFilesList,
         InvalidComponentsFolder,
-        PathTooLong
+        PathTooLong,
+        MaxDirectoryPathLengthExceeded
     }
 }

@@ -1,5 +1,3 @@
-using ValreDex.Application.Abstractions.Messages;
-
 namespace ValreDex.Application.Exceptions.Errors
 {
     /// <summary>

@@ -7,6 +7,9 @@ namespace ValreDex.Model.Commom.Enums
     {
         Error = 0,
         Success = 1,
-        Alert = 2
+        Alert = 2,
+        Info = 3,
+        Question = 4,
+        Unauthorized = 5
     }
 }

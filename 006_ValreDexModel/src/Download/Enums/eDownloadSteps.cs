@@ -5,8 +5,8 @@ namespace ValreDex.Model.Download.Enums
     /// </summary>
     public enum eDownloadSteps
     {
-        Downloading = 0,
-        Comparing = 1,
-        Reutilization = 2
+        DownloadingFiles = 0,
+        CheckingExistingDownlaodItems = 1,
+        ReusingFiles = 2
     }
 }

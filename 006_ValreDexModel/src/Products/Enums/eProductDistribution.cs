@@ -28,6 +28,7 @@ namespace ValreDex.Model.Products.Enums
         SisModular = 20,
         Mooble = 21,
         Maker = 22,
-        MakerConfiguration = 23
+        MakerConfiguration = 23,
+        Overweighted = 24
     }
 }

@@ -1,3 +1,4 @@
+using ValreDex.Model.Publications.DTOs;
 using ValreDex.Model.Publications.Enums;
 using System;
 using System.Collections.Generic;
@@ -55,6 +56,14 @@ namespace ValreDex.Model.Publications.Models
             PublicationDate = publicationDate;
             Compatibilities = compatibilities;
             IsBetaVersion = isBetaVersion;
+        }
+
+        /// <summary>
+        /// Maps a reply to the model. Missing ids become 0, a missing visibility false and a
+        /// missing date DateTime.MinValue; the reply's Length goes to Lenght.
+        /// </summary>
+        public PublicationPackageItem(PublicationPackageItemGetResponse response) : this(response.PublicationId.GetValueOrDefault(), response.ComponentId.GetValueOrDefault(), response.ComponentName, response.ComponentProductId.GetValueOrDefault(), response.EComponentType, response.IsVisibleOnUI.GetValueOrDefault(), response.BaseUrl, response.RelativeUrl, response.PublicationDescription, response.PublicationVersion, response.Length, response.LengthDescription, response.PublicationDate.GetValueOrDefault(), response.Compatibilities, response.IsBetaVersion)
+        {
         }
 
         /// <summary>

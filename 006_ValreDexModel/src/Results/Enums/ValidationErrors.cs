@@ -21,6 +21,12 @@ namespace ValreDex.Model.Results.Enums
         MissingProgramPublicationId,
         MissingPublicationPackageItem,
         NotInternalUser,
-        ParametersNotInformedCorrectly
+        ParametersNotInformedCorrectly,
+        DivergentClient,
+        MissingClient,
+        MissingClientContract,
+        MissingContract,
+        MissingProgramPuiblication,
+        ParametersNotInformedCorrect
     }
 }
