@@ -79,10 +79,10 @@ namespace ValreDex.Tests
             using var env = new TestEnvironment();
             var updates = env.Get<IUpdatesRepository>();
 
-            var older = await updates.GetUpdateAsync("1.0.0.0");
+            var older = await updates.GetUpdateAsync("0.9");
             Assert.True(older.hasNewVersion);
-            Assert.Equal(env.Backend.BaseUri + "updates/2.0.0.zip", older.FileUri);
-            Assert.False((await updates.GetUpdateAsync("2.0.0.0")).hasNewVersion);
+            Assert.Equal(env.Backend.BaseUri + "updates/1.0.0.zip", older.FileUri);
+            Assert.False((await updates.GetUpdateAsync("1.0.0.0")).hasNewVersion);
         }
 
         [Fact]

@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using BackendStub;
 using Microsoft.Extensions.DependencyInjection;
+using Serilog;
+using Serilog.Core;
+using Serilog.Events;
 using ValreDex.Bootstrap.Extensions;
 using ValreDex.Data.Abstractions.Defaults;
 using ValreDex.Security.Configurations;
@@ -96,6 +100,21 @@ namespace ValreDex.Tests
                     Directory.Delete(folder, true);
                 }
             }
+        }
+    }
+
+    /// <summary>Takes the place of the program's log sink and keeps what is written.</summary>
+    public sealed class LogSink : ILogEventSink
+    {
+        public ConcurrentQueue<LogEvent> Events { get; } = new ConcurrentQueue<LogEvent>();
+
+        public void Emit(LogEvent logEvent) => Events.Enqueue(logEvent);
+
+        public static LogSink Capture()
+        {
+            var sink = new LogSink();
+            Log.Logger = new LoggerConfiguration().WriteTo.Sink(sink).CreateLogger();
+            return sink;
         }
     }
 }

@@ -50,9 +50,13 @@ namespace ValreDex.Application.Services
                     try
                     {
                         using (var client = new WebClient())
-                        using (token.Register(client.CancelAsync))
                         {
-                            await client.DownloadFileTaskAsync(url, destination);
+                            // Registered once the request exists, so a cancel already made aborts it.
+                            var download = client.DownloadFileTaskAsync(url, destination);
+                            using (token.Register(client.CancelAsync))
+                            {
+                                await download;
+                            }
                         }
                     }
                     catch (WebException ex) when ((ex.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.Forbidden)

@@ -203,7 +203,6 @@ namespace ValreDex.Application.Services
                                 break;
                             }
                             success = false;
-                            _downloadAsyncException = null;
                         }
                         catch (Exception ex)
                         {
@@ -398,8 +397,9 @@ namespace ValreDex.Application.Services
                 EnsureInsideFolder(destinationPath, destZip);
                 await DownloadFileAsync(600, path, destZip, _cancellationTokenSource.Token);
                 // An expired token gets exactly one retry: the item moves to the fallback server
-                // and a fresh token is fetched. Any other error skips the retry.
-                if (_downloadAsyncException != null && _downloadAsyncException.IsSasExpiredException())
+                // and a fresh token is fetched. Any other error skips the retry, and so does a
+                // cancelled attempt, whose error may be another worker's and must stay recorded.
+                if (_downloadAsyncException != null && _downloadAsyncException.IsSasExpiredException() && !_cancellationTokenSource.IsCancellationRequested)
                 {
                     _downloadAsyncException = null;
                     ChangeRetrievalStorage(item, server);

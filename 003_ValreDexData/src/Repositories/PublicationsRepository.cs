@@ -92,9 +92,9 @@ namespace ValreDex.Data.Repositories
                 var postAuthenticationResource = new PostPublicationResource(validationRequest, _jsonSerializer);
                 var remoteResponse = await _updateFunctionNetworkClient.SendRequestAsync(postAuthenticationResource);
 
-                // Success is true for any status the server returns, so callers must check the
-                // status code. .Result blocks on the body read inside the async method.
-                var operationResult =  new OperationResult(success: true, (int)remoteResponse.StatusCode, remoteResponse.Content.ReadAsStringAsync().Result);
+                // Success follows the status, so a refusal is never read as a pass. .Result blocks
+                // on the body read inside the async method.
+                var operationResult =  new OperationResult(success: remoteResponse.IsSuccessStatusCode, (int)remoteResponse.StatusCode, remoteResponse.Content.ReadAsStringAsync().Result);
                 return operationResult;
             }
             catch (Exception)

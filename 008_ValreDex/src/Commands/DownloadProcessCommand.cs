@@ -3,7 +3,6 @@ using ValreDex.Application.Exceptions;
 using ValreDex.Application.Exceptions.Errors;
 using ValreDex.Infraestructure.Helpers;
 using ValreDex.Model.Download.Enums;
-using ValreDex.Model.Download.Extensions;
 using ValreDex.Model.Download.Models;
 using ValreDex.Model.Products.Models;
 using ValreDex.Model.Publications.Models;

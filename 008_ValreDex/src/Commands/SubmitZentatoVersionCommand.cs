@@ -28,9 +28,9 @@ namespace ValreDex.Commands
             // The version must be set before the package command runs, so the packages are loaded
             // for the chosen version.
             _productViewModel.ZentatoVersionViewModel = _selectZentatoVersionViewModel.SelectedZentatoVersion;
+            _modalNavigationStore.Close();
             // The command may be null, in which case only the version is stored.
             _productViewModel.PublicationPackageItemsCommand?.Invoke();
-            _modalNavigationStore.Close();
         }
     }
 }

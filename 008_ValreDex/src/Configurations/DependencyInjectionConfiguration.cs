@@ -1,5 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using ValreDex.Bootstrap.Extensions;
+using ValreDex.Stores;
+using ValreDex.ViewModels;
 
 namespace ValreDex.Configurations
 {
@@ -8,6 +10,9 @@ namespace ValreDex.Configurations
         public static IServiceCollection AddDependencyInjection(this IServiceCollection services)
         {
             services.ConfigureDependencies();
+            services.AddSingleton<NavigationStore>();
+            services.AddSingleton<ModalNavigationStore>();
+            services.AddSingleton<MainWindowViewModel>();
             return services;
         }
     }

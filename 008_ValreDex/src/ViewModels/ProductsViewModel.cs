@@ -444,11 +444,11 @@ namespace ValreDex.ViewModels
                         publicationsService: _publicationsService,
                         validationService: _validationService,
                         downloadService: _downloadService,
-                        ioService: _iOService,
+                        iOService: _iOService,
                         logService: _logService,
-                        productId: Id,
-                        accountId: AccountId,
-                        directory: Directory,
+                        selectedProductId: Id,
+                        selectedAccountId: AccountId,
+                        selectedPath: Directory,
                         licenseProduct: _licenseProduct,
                         publicationPackageItems: _publicationPackageItems);
             command.Execute(null);

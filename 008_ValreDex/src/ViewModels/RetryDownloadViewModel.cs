@@ -1,7 +1,6 @@
 using ValreDex.Application.Abstractions.Services;
 using ValreDex.Commands;
 using ValreDex.Model.Commom.Enums;
-using ValreDex.Model.Downloads.Models;
 using ValreDex.Stores;
 using System.Threading;
 using System.Windows.Input;

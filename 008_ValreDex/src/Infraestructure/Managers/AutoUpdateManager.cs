@@ -1,4 +1,9 @@
+using ValreDex.Application.Abstractions.Services;
+using ValreDex.Application.Exceptions;
+using ValreDex.Application.Exceptions.Errors;
+using ValreDex.Data.Abstractions.Repositories;
 using ValreDex.Infraestructure.Helpers;
+using ValreDex.Model.Helpers;
 
 using SymeZa;
 
@@ -6,12 +11,50 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 
 namespace ValreDex.Infraestructure.Managers
 {
     internal sealed class AutoUpdateManager
     {
+        /// <summary>
+        /// The update check at start: when the update service has a version newer than this
+        /// program's, hands over to UpdateDownloader with the start's arguments. A failure is
+        /// logged as CustomException&lt;UpdateErrors&gt; and the start goes on.
+        /// </summary>
+        public static async Task UpdateAtStartAsync(IUpdatesRepository updatesRepository, ILogServices logService, string[] args)
+        {
+            try
+            {
+                var update = await CheckNewVersionAsync(updatesRepository, Assembly.GetExecutingAssembly().GetName().Version.ToString());
+                if (update.HasNewVersion)
+                    UpdateDownloader(update.FileUri, args);
+            }
+            catch (Exception ex)
+            {
+                var error = ex as CustomException<UpdateErrors> ?? new CustomException<UpdateErrors>(UpdateErrors.ErrorGettingUpdate, ex);
+                logService.Log(error, null, null, null, error.Message);
+            }
+        }
+
+        /// <summary>
+        /// Asks the update service whether a version newer than the given one exists; no reply
+        /// means none. Any failure becomes CustomException&lt;UpdateErrors&gt;.
+        /// </summary>
+        public static async Task<CheckNewVersionResult> CheckNewVersionAsync(IUpdatesRepository updatesRepository, string version)
+        {
+            try
+            {
+                var response = await updatesRepository.GetUpdateAsync(version);
+                return new CheckNewVersionResult { HasNewVersion = response?.hasNewVersion ?? false, FileUri = response?.FileUri };
+            }
+            catch (Exception ex)
+            {
+                throw new CustomException<UpdateErrors>(UpdateErrors.ErrorGettingUpdate, ex);
+            }
+        }
+
         public static void UpdateDownloader(string fileUri, string[] args = null)
         {
             //File that will be created in temporary folder

@@ -1,0 +1,10 @@
+namespace ValreDex
+{
+    public partial class MainWindow
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
