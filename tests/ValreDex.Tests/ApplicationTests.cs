@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Serilog;
-using Serilog.Core;
 using Serilog.Events;
 using ValreDex.Application.Abstractions.Services;
 using ValreDex.Application.Exceptions;
@@ -119,16 +117,8 @@ namespace ValreDex.Tests
         public async Task A_logged_error_carries_the_signed_in_user()
         {
             using var env = new TestEnvironment();
-            var sink = new Sink();
-            Log.Logger = new LoggerConfiguration().WriteTo.Sink(sink).CreateLogger();
-            try
-            {
-                env.Get<ILogServices>().Log(new CustomException<AccountsErrors>(AccountsErrors.AccountsNotFound), 101, 10, "Zentato Studio", "AccountsNotFound");
-            }
-            finally
-            {
-                Log.Logger = Logger.None;
-            }
+            var sink = LogSink.Capture();
+            env.Get<ILogServices>().Log(new CustomException<AccountsErrors>(AccountsErrors.AccountsNotFound), 101, 10, "Zentato Studio", "AccountsNotFound");
 
             var logged = sink.Events.Single();
             Assert.Equal(LogEventLevel.Error, logged.Level);
@@ -143,13 +133,6 @@ namespace ValreDex.Tests
             Assert.Equal(-1, "2023".CompareVersion("2024"));
             Assert.Equal(1, "1.2.0".CompareVersion("1.2"));
             Assert.Equal(0, "abc".CompareVersion("0"));
-        }
-
-        private sealed class Sink : ILogEventSink
-        {
-            public List<LogEvent> Events { get; } = new List<LogEvent>();
-
-            public void Emit(LogEvent logEvent) => Events.Add(logEvent);
         }
 
         /// <summary>The licence check's reply, which the stand-in can only give as a refusal.</summary>

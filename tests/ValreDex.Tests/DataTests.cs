@@ -91,6 +91,7 @@ namespace ValreDex.Tests
             using var env = new TestEnvironment();
 
             var result = await env.Get<IPublicationsRepository>().PostDownloaderAuthenticateAsync(101, 10);
+            Assert.False(result.Success);
             Assert.Equal(400, result.StatusCode);
             Assert.Equal("MissingProductUseRight", result.StatusMessage);
         }
