@@ -208,7 +208,7 @@ namespace ValreDex.Tests
             {
                 TestEnvironment.WaitFor(() => Modal is MessageViewModel m && m.MessageType == MessageType.Unauthorized);
                 var refusal = (MessageViewModel)Modal;
-                Assert.False(string.IsNullOrEmpty(refusal.Message));
+                Assert.Equal(ValreDex.Application.Resources.PublicationResources.MissingProductUseRight, refusal.Message);
                 return refusal;
             }
 
