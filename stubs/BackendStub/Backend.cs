@@ -48,6 +48,9 @@ namespace BackendStub
             set { lock (_tokenLock) { _expiredTokensToIssue = value; } }
         }
 
+        /// <summary>When set, only this container's read tokens count against ExpiredTokensToIssue.</summary>
+        public string ExpiredTokensContainer { get; set; }
+
         public int TokenLifetimeSeconds { get; set; }
 
         public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
@@ -351,7 +354,7 @@ namespace BackendStub
             var expired = false;
             lock (_tokenLock)
             {
-                if (_expiredTokensToIssue > 0)
+                if (_expiredTokensToIssue > 0 && (ExpiredTokensContainer == null || ExpiredTokensContainer == container))
                 {
                     _expiredTokensToIssue--;
                     expired = true;

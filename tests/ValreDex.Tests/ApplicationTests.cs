@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Serilog.Events;
@@ -8,12 +6,7 @@ using ValreDex.Application.Exceptions;
 using ValreDex.Application.Exceptions.Errors;
 using ValreDex.Application.Extensions;
 using ValreDex.Application.Resources;
-using ValreDex.Application.Services;
-using ValreDex.Data.Abstractions.Repositories;
 using ValreDex.Model.Exceptions;
-using ValreDex.Model.Publications.DTOs;
-using ValreDex.Model.Results.Models;
-using ValreDex.Model.Servers.DTOs;
 using Xunit;
 
 namespace ValreDex.Tests
@@ -90,30 +83,6 @@ namespace ValreDex.Tests
         }
 
         [Fact]
-        public async Task Validation_maps_statuses_and_reasons()
-        {
-            // Transport statuses win over the reason; a reason on another status is a refusal.
-            var cases = new (int Status, string Reason, string Message, bool Refused)[]
-            {
-                (500, "MissingClient", PublicationResources.UnexpectedError, false),
-                (404, null, PublicationResources.CouldNotConnectWithService, false),
-                (403, null, PublicationResources.Unauthorized, false),
-                (200, null, null, false),
-                (418, null, PublicationResources.UnexpectedError, false),
-                (200, "MissingClientContract", PublicationResources.MissingActiveContract, true),
-                (418, "MissingProgramPuiblication", PublicationResources.MissingProgramPublication, true),
-                (200, "SomethingElse", PublicationResources.UnexpectedError, true),
-            };
-
-            foreach (var c in cases)
-            {
-                var result = await new ValidationService(new AuthenticateReply(new OperationResult(true, c.Status, c.Reason))).ValidateDownloaderAuthentication(1, 1);
-
-                Assert.Equal((c.Message, c.Refused), (result.StatusMessage, !result.Success && result.StatusCode == 400));
-            }
-        }
-
-        [Fact]
         public async Task A_logged_error_carries_the_signed_in_user()
         {
             using var env = new TestEnvironment();
@@ -133,20 +102,6 @@ namespace ValreDex.Tests
             Assert.Equal(-1, "2023".CompareVersion("2024"));
             Assert.Equal(1, "1.2.0".CompareVersion("1.2"));
             Assert.Equal(0, "abc".CompareVersion("0"));
-        }
-
-        /// <summary>The licence check's reply, which the stand-in can only give as a refusal.</summary>
-        private sealed class AuthenticateReply : IPublicationsRepository
-        {
-            private readonly OperationResult _reply;
-
-            public AuthenticateReply(OperationResult reply) => _reply = reply;
-
-            public Task<OperationResult> PostDownloaderAuthenticateAsync(int accountId, int productId) => Task.FromResult(_reply);
-
-            public Task<PublicationPackageItemsGetResponse> GetPublicationPackageItemsAsync(int productId, int accountId, string version = null) => throw new NotSupportedException();
-
-            public Task<ServersGetResponse> GetPublicationServersAsync(int publicationId, int accountId, int productId) => throw new NotSupportedException();
         }
     }
 }

@@ -79,13 +79,41 @@ namespace ValreDex.Tests
         public void A_download_lands_reuses_duplicates_packs_the_folder_and_offers_the_install()
         {
             using var desktop = new Desktop();
+            var layout = new[] { "Bin/Plugins/common.dll", "Bin/Zentato5.exe", "Bin/common.dll", "Catalog/Backup/items.db", "Catalog/items.db", "Catalog/readme.txt" };
+            var settings = new[] { "Name=Zentato Studio", "Volume=Zentato 5", "Executable=Zentato5.exe", "Files=6" };
+            void AssertPacked(string folder)
+            {
+                Assert.Equal(new[] { "Installation.ini", "Setup.exe", "Uninstall.ini" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
+                Assert.Equal(new[] { "files" }, Directory.GetDirectories(folder).Select(Path.GetFileName));
+                var files = Path.Combine(folder, "files");
+                Assert.Equal(layout, Directory.GetFiles(files, "*", SearchOption.AllDirectories).Select(f => f.Substring(files.Length + 1).Replace('\\', '/')).OrderBy(f => f, StringComparer.Ordinal));
+                foreach (var file in layout)
+                {
+                    var publication = File.Exists(Path.Combine(desktop.Env.DataFolder, "publications", "1", file)) ? "1" : "2";
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(desktop.Env.DataFolder, "publications", publication, file)), File.ReadAllBytes(Path.Combine(files, file)));
+                }
+                Assert.Equal(settings, File.ReadAllLines(Path.Combine(folder, "Installation.ini")));
+                Assert.Equal(settings, File.ReadAllLines(Path.Combine(folder, "Uninstall.ini")));
+            }
 
+            // The first read token of the files container is issued expired.
+            desktop.Env.Backend.ExpiredTokensContainer = "files";
+            desktop.Env.Backend.ExpiredTokensToIssue = 1;
             var folder = desktop.Download("studio");
             desktop.WaitForModal<InstallProductMessageViewModel>();
+            var requests = desktop.Env.Backend.Requests.ToList();
+            var forbidden = requests.FindIndex(r => r.StartsWith("403 GET /storage1/files/"));
+            Assert.True(forbidden >= 0);
+            Assert.Contains(requests.Skip(forbidden), r => r.StartsWith("200 GET /storage2/files/"));
+            AssertPacked(folder);
 
-            Assert.Equal(new[] { "Installation.ini", "Setup.exe", "Uninstall.ini" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
-            Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "files", "Bin", "common.dll")), File.ReadAllBytes(Path.Combine(folder, "files", "Bin", "Plugins", "common.dll")));
-            Assert.True(File.Exists(Path.Combine(folder, "files", "Catalog", "Backup", "items.db")));
+            // Declining the install goes back to the products; a second download into the same folder packs it again.
+            desktop.WaitForModal<InstallProductMessageViewModel>().CancelInstalationCommand.Execute(null);
+            Assert.IsType<NavigableViewModel>(desktop.Main.CurrentViewModel);
+            desktop.WaitForProducts();
+            desktop.Download("studio");
+            desktop.WaitForModal<InstallProductMessageViewModel>();
+            AssertPacked(folder);
         }
 
         [Fact]
@@ -120,22 +148,16 @@ namespace ValreDex.Tests
             Assert.IsType<NavigableViewModel>(desktop.Main.CurrentViewModel);
             desktop.WaitForProducts();
 
-            desktop.Env.Backend.ExpiredTokensToIssue = 1;
+            // Packing fails without the Install folder; the retry fetches only its three files.
+            var install = Path.Combine(desktop.Env.DataFolder, "publications", "1", "Install");
+            Directory.Move(install, install + "-away");
             desktop.Download("retried");
-            desktop.WaitForModal<RetryDownloadViewModel>().SubmitRetryDownloadCommand.Execute(null);
+            var retry = desktop.WaitForModal<RetryDownloadViewModel>();
+            Directory.Move(install + "-away", install);
+            var before = desktop.Env.Backend.Requests.Count;
+            retry.SubmitRetryDownloadCommand.Execute(null);
             desktop.WaitForModal<InstallProductMessageViewModel>();
-        }
-
-        [Fact]
-        public void Declining_the_install_goes_back_to_the_products()
-        {
-            using var desktop = new Desktop();
-
-            desktop.Download("declined");
-            desktop.WaitForModal<InstallProductMessageViewModel>().CancelInstalationCommand.Execute(null);
-
-            Assert.IsType<NavigableViewModel>(desktop.Main.CurrentViewModel);
-            desktop.WaitForProducts();
+            Assert.Equal(3, desktop.Env.Backend.Requests.Skip(before).Count(r => r.Contains("/files/")));
         }
 
         [Fact]

@@ -129,14 +129,21 @@ namespace ValreDex.Application.Services
         }
 
         /// <summary>
-        /// Copies every component file to the same relative path under files/.
+        /// Copies every component file to the same relative path under files/. An earlier
+        /// download's installer files at the root are no components: they are deleted, and this
+        /// package's Install folder takes their place.
         /// </summary>
         public async Task CopyComponentsToFileFolderAsync(string componentsFolder, CancellationTokenSource cancellationTokenSource)
         {
             try
             {
                 var filesFolder = componentsFolder.FilesFolder();
-                await Task.Run(() => CopyFiles(componentsFolder, filesFolder, filesFolder, cancellationTokenSource));
+                var installFolder = componentsFolder.InstallFolder();
+                await Task.Run(() =>
+                {
+                    Directory.GetFiles(componentsFolder).Where(f => File.Exists(Path.Combine(installFolder, Path.GetFileName(f)))).ToList().ForEach(File.Delete);
+                    CopyFiles(componentsFolder, filesFolder, filesFolder, cancellationTokenSource);
+                });
             }
             catch (Exception ex)
             {
