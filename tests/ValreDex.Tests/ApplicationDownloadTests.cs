@@ -27,9 +27,10 @@ namespace ValreDex.Tests
             var download = env.Get<IDownloadService>();
             var servers = await download.GetPublicationServersAsync(1, Account, Product);
 
-            // Files no server serves: every read token is issued expired (none is cached yet).
+            // A file no server serves: every read token is issued expired (none is cached yet).
+            // One file, so that no other worker's error takes the place of its own.
             var items = await env.Get<IPublicationsService>().GetPublicationPackageItemsAsync(Product, Account);
-            var list = (await download.StartDownloadProcessAsync(Account, Product, items.Take(1).ToList())).Values.Single();
+            var list = (await download.StartDownloadProcessAsync(Account, Product, items.Take(1).ToList())).Values.Single().Take(1).ToList();
             env.Backend.ExpiredTokensToIssue = 1000;
             var failed = await Assert.ThrowsAsync<CustomException<DownloadErrors>>(() => download.ExtractDownloadFilesAsync(list, env.WorkFolder, Account, Product, servers));
             Assert.Equal(DownloadErrors.ErrorExtractingFiles, failed.ErrorCode);

@@ -42,8 +42,8 @@ namespace ValreDex.Tests
             Assert.Equal(new[] { 13, 11, 10 }, loaded.Select(p => p.ProductId));
             Assert.Equal(new[] { "Cozinhas Premium", "Zentato Lite", "Zentato Studio" }, loaded.Select(p => p.ProductName));
 
-            var none = await Assert.ThrowsAsync<CustomException<ProductsErrors>>(() => products.LoadAccountProductsAsync(103));
-            Assert.Equal(ProductsErrors.InvalidProduct, none.ErrorCode);
+            // An account with no products gets null.
+            Assert.Null(await products.LoadAccountProductsAsync(103));
         }
 
         [Fact]

@@ -1,12 +1,16 @@
 using System;
 using System.IdentityModel.Tokens.Jwt;
+using System.IO;
 using System.Net;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using ValreDex.Data.Abstractions.Repositories;
 using ValreDex.Data.Exceptions;
+using ValreDex.Security.Configurations;
 using ValreDex.Security.Providers;
 using Xunit;
+using Zentato.IdentityClient;
+using Zentato.Network.Abstractions.Http.Interfaces;
 
 namespace ValreDex.Tests
 {
@@ -45,6 +49,11 @@ namespace ValreDex.Tests
 
             Assert.NotSame(control, IdentityProvider.GetIdentityControl());
             Assert.NotNull(IdentityProvider.GetIdentityControl().IdentityStatus);
+            Assert.Equal("test-client", SecurityInternalDefaults.ClientId);
+
+            // The request after the new sign-in carries its token, not the expired one.
+            File.WriteAllText(Environment.GetEnvironmentVariable(ZentatoIdentityControl.IdentityFileSetting), TestEnvironment.DefaultIdentity);
+            Assert.Equal("token-ana", env.Get<IAuthProvider>().Parameter);
         }
     }
 }

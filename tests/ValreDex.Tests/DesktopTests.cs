@@ -38,6 +38,16 @@ namespace ValreDex.Tests
             desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 101);
 
             TestEnvironment.WaitFor(() => desktop.Products.FilteredProducts.Select(p => p.Name).SequenceEqual(new[] { "Cozinhas Premium", "Zentato Lite", "Zentato Studio" }));
+
+            // An account with no products lists none.
+            desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 103);
+            TestEnvironment.WaitFor(() => desktop.Products.FilteredProducts.Count == 0 && !desktop.Main.IsModalOpen);
+
+            // Clearing the account while its products load: they keep the id of their own account.
+            desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 101);
+            desktop.Products.SelectedAccount = null;
+            TestEnvironment.WaitFor(() => desktop.Products.Products.Count == 3);
+            Assert.All(desktop.Products.Products.Concat(desktop.Products.FilteredProducts), p => Assert.Equal(101, p.AccountId));
         }
 
         [Fact]
@@ -142,13 +152,17 @@ namespace ValreDex.Tests
         {
             using var desktop = new Desktop();
 
-            desktop.Env.Backend.ExpiredTokensToIssue = 1;
+            // The file list is asked of both servers, each time with an expired token.
+            desktop.Env.Backend.ExpiredTokensToIssue = 2;
             desktop.Download("closed");
             desktop.WaitForModal<RetryDownloadViewModel>().CancelRetryDownloadCommand.Execute(null);
+            Assert.Contains("403 GET /storage2/publicationslist/1", desktop.Env.Backend.Requests);
             Assert.IsType<NavigableViewModel>(desktop.Main.CurrentViewModel);
             desktop.WaitForProducts();
 
-            // Packing fails without the Install folder; the retry fetches only its three files.
+            // The first server refuses the file list and the second gives it; packing fails
+            // without the Install folder; the retry fetches only its three files.
+            desktop.Env.Backend.ExpiredTokensToIssue = 1;
             var install = Path.Combine(desktop.Env.DataFolder, "publications", "1", "Install");
             Directory.Move(install, install + "-away");
             desktop.Download("retried");
@@ -158,6 +172,7 @@ namespace ValreDex.Tests
             retry.SubmitRetryDownloadCommand.Execute(null);
             desktop.WaitForModal<InstallProductMessageViewModel>();
             Assert.Equal(3, desktop.Env.Backend.Requests.Skip(before).Count(r => r.Contains("/files/")));
+            Assert.Contains("200 GET /storage2/publicationslist/1", desktop.Env.Backend.Requests);
         }
 
         [Fact]
@@ -186,6 +201,14 @@ namespace ValreDex.Tests
                 desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 101);
                 Assert.Equal(DownloaderResources.ErrorLoadingProducts, desktop.WaitForModal<MessageViewModel>().Message);
                 TestEnvironment.WaitFor(() => sink.Events.Any(e => e.Exception is CustomException<ProductsErrors>));
+            }
+
+            // An error a command doesn't handle, such as an unreachable service, is still logged.
+            using (var desktop = new Desktop())
+            {
+                desktop.Env.Backend.Dispose();
+                desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 101);
+                TestEnvironment.WaitFor(() => sink.Events.Any(e => e.Exception != null && e.RenderMessage().Contains(nameof(ValreDex.Commands.LoadProductsCommand))));
             }
         }
 

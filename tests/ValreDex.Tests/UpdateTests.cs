@@ -60,14 +60,19 @@ namespace ValreDex.Tests
         {
             using var env = WithNewerVersion();
             var update = await AutoUpdateManager.CheckNewVersionAsync(env.Get<IUpdatesRepository>(), "1.0.0.0");
+            // Started from another folder, the executor is looked for beside the program (moved
+            // away here, so that it isn't run).
             var programFolder = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(env.DataFolder, "no-executor")).FullName;
+            var executor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SymeZa.ExecutorDeComandos.exe");
+            Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(env.DataFolder, "elsewhere")).FullName;
+            File.Move(executor, executor + ".away");
             try
             {
-                Assert.Throws<FileNotFoundException>(() => AutoUpdateManager.UpdateDownloader(update.FileUri, new[] { "--start" }));
+                Assert.Equal(executor, Assert.Throws<FileNotFoundException>(() => AutoUpdateManager.UpdateDownloader(update.FileUri, new[] { "--start" })).Message);
             }
             finally
             {
+                File.Move(executor + ".away", executor);
                 Environment.CurrentDirectory = programFolder;
             }
 

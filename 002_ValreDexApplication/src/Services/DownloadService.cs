@@ -13,6 +13,7 @@ using ValreDex.Model.Publications.Models;
 using ValreDex.Model.SharedAccessSignature.Models;
 using Serilog;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -52,7 +53,7 @@ namespace ValreDex.Application.Services
         /// <summary>
         /// Read tokens cached per container name and reused until IsValid reports them expired.
         /// </summary>
-        private Dictionary<string, SharedAccessSignature> _sasReadTokens = new Dictionary<string, SharedAccessSignature>();
+        private ConcurrentDictionary<string, SharedAccessSignature> _sasReadTokens = new ConcurrentDictionary<string, SharedAccessSignature>();
 
         #endregion
 
@@ -277,9 +278,8 @@ namespace ValreDex.Application.Services
         #region Private Methods
 
         /// <summary>
-        /// Tries servers by Priority, but the first server either returns a file list or rethrows,
-        /// so later servers are reached only through that loop's order. Returns null when the
-        /// server list is empty.
+        /// Tries servers by Priority until one returns a file list; only the last server's failure
+        /// is rethrown. Returns null when the server list is empty.
         /// </summary>
         private async Task<List<DownloadItem>> MountPackageDownload(PublicationPackageItem publicationPackageItem, int accountId = 0, int productId = 0, string Number = null, int componentId = 0)
         {
@@ -310,7 +310,8 @@ namespace ValreDex.Application.Services
                 }
                 catch (Exception)
                 {
-                    throw;
+                    // The list comes sorted by Priority, so its last server is the loop's last.
+                    if (server == servers.Last()) throw;
                 }
             }
             return null;
@@ -329,7 +330,7 @@ namespace ValreDex.Application.Services
                 return token.Value;
             }
 
-            _semaphore.Wait(TimeSpan.FromMinutes(1));
+            _semaphore.Wait();
 
             token = _sasReadTokens.FirstOrDefault(s => s.Key == containerName);
             if (token.Value?.IsValid() ?? false)
@@ -340,9 +341,9 @@ namespace ValreDex.Application.Services
 
             try
             {
-                // Remove before Add because Dictionary.Add throws on a duplicate key.
-                _sasReadTokens.Remove(containerName);
-                _sasReadTokens.Add(containerName, await _sasRepository.GetDownloaderReadContainerSasTokenAsync(containerName, accountId, productId));
+                // Remove before Add because TryAdd keeps an entry already under the key.
+                _sasReadTokens.TryRemove(containerName, out _);
+                _sasReadTokens.TryAdd(containerName, await _sasRepository.GetDownloaderReadContainerSasTokenAsync(containerName, accountId, productId));
                 return _sasReadTokens.FirstOrDefault(s => s.Key == containerName).Value;
             }
             catch (RemoteRequestException ex)
@@ -402,7 +403,8 @@ namespace ValreDex.Application.Services
                 if (_downloadAsyncException != null && _downloadAsyncException.IsSasExpiredException() && !_cancellationTokenSource.IsCancellationRequested)
                 {
                     _downloadAsyncException = null;
-                    ChangeRetrievalStorage(item, server);
+                    // With one server there is no fallback, so the retry stays on that server.
+                    if (server != null) ChangeRetrievalStorage(item, server);
                     // The cache refreshes here because IsValid now fails for the expired token.
                     readToken = await GetReadContainerTokenAsync(CONTAINERNAME, accountId, productId);
                     path = item.BaseUrl + "/" + item.RelativeUrl + "/" + item.MD5 + readToken.SasToken;

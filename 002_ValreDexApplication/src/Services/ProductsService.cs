@@ -113,8 +113,8 @@ namespace ValreDex.Application.Services
             try
             {
                 // An account whose products were all removed reaches this with an empty sequence
-                // and gets InvalidProduct, not an empty result.
-                if (!products.Any() || products == null) throw new CustomException<ProductsErrors>(ProductsErrors.InvalidProduct, new Exception());
+                // and gets an empty result, which LoadAccountProductsAsync turns into null.
+                if (products == null) throw new CustomException<ProductsErrors>(ProductsErrors.InvalidProduct, new Exception());
 
                 var productsUpdated = new List<Product>();
 

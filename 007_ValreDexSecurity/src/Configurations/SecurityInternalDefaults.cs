@@ -26,13 +26,11 @@ namespace ValreDex.Security.Configurations
         }
 
         /// <summary>
-        /// ClientSecret and ApplicationType are kept; ClientId stays null until
-        /// InitializeSecurityProperties runs again.
+        /// ClientId, ClientSecret and ApplicationType are kept, so a new sign-in can use them.
         /// </summary>
         public static void ResetToken()
         {
             Jwt = null;
-            ClientId = null;
         }
     }
 }

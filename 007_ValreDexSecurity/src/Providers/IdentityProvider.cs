@@ -45,14 +45,15 @@ namespace ValreDex.Security.Providers
             // past exp forces a new sign-in.
             if (TokenVerification.IsTokenExpired(token).Equals(true) || TokenVerification.IsTokenExpired(identityToken).Equals(true))
             {
-                // Reset clears the stored Jwt and ClientId before the new control is built, so
-                // that control is created with a null ClientId.
+                // Reset clears the stored Jwt; the new control keeps the ClientId.
                 ResetControl();
                 GetIdentityControl().SignIn();
+                token = SecurityInternalDefaults.Jwt;
+                identityToken = GetIdentityControl()?.IdentityStatus?.AccessToken;
             }
 
-            // The stored Jwt wins when non-empty; after a reset it is null, so the token read
-            // before the sign-in is returned.
+            // The stored Jwt wins when non-empty; after a reset it is null, so the token of the
+            // new sign-in is returned.
             return string.IsNullOrEmpty(token) ? identityToken : token;
         }
 

@@ -1,3 +1,4 @@
+using Serilog;
 using System;
 using System.Threading.Tasks;
 
@@ -37,8 +38,9 @@ namespace ValreDex.Commands
             {
                 await ExecuteAsync(parameter);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error(ex, "{Command} failed: {Message}", GetType().Name, ex.Message);
             }
             finally
             {

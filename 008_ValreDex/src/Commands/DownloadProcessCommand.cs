@@ -404,9 +404,8 @@ namespace ValreDex.Commands
         public void PackerReportProgress(string name, long size, bool IsCleaningFolder)
         {
             _packerProgressInfoViewModel.CurrentItem++;
-            // The divisor is the downloaded file count, not the packer total, so the result can
-            // pass 100; for example, 90 handled of 60 gives 150.
-            int count = 100 * _packerProgressInfoViewModel.CurrentItem / _totalFilesToDownload;
+            // The divisor is the packer total, every file in the folder when packing starts.
+            int count = 100 * _packerProgressInfoViewModel.CurrentItem / _packerProgressInfoViewModel.TotalItems;
 
             // Only while cleaning does an overflow restart the counter; while packing, a value
             // above 100 is shown as it is.

@@ -117,7 +117,7 @@ namespace ValreDex.Commands
         }
         private string ChooseDirectory(string productName)
         {
-            FolderBrowserDialog dialogFolder = new FolderBrowserDialog
+            using FolderBrowserDialog dialogFolder = new FolderBrowserDialog
             {
                 Description = DownloaderResources.FileBrowserDialogDescription + Environment.NewLine + DownloaderResources.FileBrowserDialogDescriptionNote,
                 RootFolder = Environment.SpecialFolder.Desktop
@@ -127,17 +127,18 @@ namespace ValreDex.Commands
 
             if (result == DialogResult.OK)
             {
-                // A subfolder named after the product is created inside the chosen folder, and
-                // this happens before the length check, so a path that is too long still leaves
-                // the folder behind.
+                // A subfolder named after the product is created inside the chosen folder, after
+                // the length check, so a path that is too long leaves no folder behind.
                 string componentsFolder = Path.Combine(dialogFolder.SelectedPath, productName);
-                if (!Directory.Exists(componentsFolder))
-                    Directory.CreateDirectory(componentsFolder);
 
                 // Too long a path throws a CustomException, which the catch in ExecuteAsync turns
                 // into a message.
                 if (componentsFolder.Length <= Config.MaxDirectoryPathLength)
+                {
+                    if (!Directory.Exists(componentsFolder))
+                        Directory.CreateDirectory(componentsFolder);
                     return componentsFolder;
+                }
                 else
                     throw new CustomException<IOErrors>(IOErrors.MaxDirectoryPathLengthExceeded, null);
             }
@@ -146,7 +147,8 @@ namespace ValreDex.Commands
         private IWin32Window GetIWin32Window()
         {
             // Parents the dialog to the process's main window so it opens modal over the app.
-            return new WindowWrapper(Process.GetCurrentProcess().MainWindowHandle);
+            using var process = Process.GetCurrentProcess();
+            return new WindowWrapper(process.MainWindowHandle);
         }
     }
 }

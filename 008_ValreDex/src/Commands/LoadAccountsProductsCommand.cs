@@ -78,8 +78,8 @@ namespace ValreDex.Commands
         }
 
         /// <summary>
-        /// Preselects the default account; if no account has that id (or the list is empty), falls
-        /// back to the first account, which is null for an empty list.
+        /// Preselects the default account; if no account has that id, falls back to the first
+        /// account.
         /// </summary>
         private async Task LoadAccounts()
         {
@@ -88,7 +88,7 @@ namespace ValreDex.Commands
                 var accounts = await _accountsService.LoadAccountsAsync();
                 int defaultAccountId = _accountsService.GetDefaultAccountId();
 
-                if (accounts is not null)
+                if (accounts is not null && accounts.Any())
                 {
                     _productsViewModel.Accounts = new ObservableCollection<AccountViewModel>(accounts?.Select(a => new AccountViewModel(a.AccountId, a.AccountName)));
                     _productsViewModel.SelectedAccount = _productsViewModel.Accounts.FirstOrDefault(a => a.Id == defaultAccountId);
@@ -100,8 +100,8 @@ namespace ValreDex.Commands
                 }
                 else
                 {
-                    // Caught by the handler below, so a null account list shows the error message
-                    // instead of propagating.
+                    // Caught by the handler below, so a null or empty account list shows the error
+                    // message instead of propagating.
                     throw new CustomException<AccountsErrors>(AccountsErrors.AccountsNotFound);
                 }
             }

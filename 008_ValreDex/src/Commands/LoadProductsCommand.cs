@@ -58,21 +58,23 @@ namespace ValreDex.Commands
             {
                 if (_productsViewModel.SelectedAccount != null)
                 {
-                    // The account id is read again inside each projection below, so changing the
-                    // selection while this await is pending changes the id given to the new items.
-                    var products = await _productsService.LoadAccountProductsAsync(_productsViewModel.SelectedAccount.Id);
+                    // The account id is read before the await, so changing the selection while it
+                    // is pending doesn't change the id given to the new items. An account with no
+                    // products (null) gets empty lists.
+                    var accountId = _productsViewModel.SelectedAccount.Id;
+                    var products = await _productsService.LoadAccountProductsAsync(accountId) ?? Enumerable.Empty<Product>();
 
                     // Products and FilteredProducts are filled by two separate projections. Each
                     // list therefore holds its own ProductViewModel instances, and state set on an
                     // item in one list does not show on the matching item in the other.
                     _productsViewModel.Products = new ObservableCollection<ProductViewModel>(
-                        products?.Select(p => new ProductViewModel(p.ProductId, p.ProductName, _productsViewModel.SelectedAccount.Id,
+                        products?.Select(p => new ProductViewModel(p.ProductId, p.ProductName, accountId,
                             _navigationStore, _modalNavigationStore, _accountsService, _productsService, _publicationsService, _validationService,
                             _downloadService, _iOService, _logService))
                     );
 
                     _productsViewModel.FilteredProducts = new ObservableCollection<ProductViewModel>(
-                        products?.Select(p => new ProductViewModel(p.ProductId, p.ProductName, _productsViewModel.SelectedAccount.Id,
+                        products?.Select(p => new ProductViewModel(p.ProductId, p.ProductName, accountId,
                             _navigationStore, _modalNavigationStore, _accountsService, _productsService, _publicationsService, _validationService,
                             _downloadService, _iOService, _logService))
                     );

@@ -40,7 +40,7 @@ namespace ValreDex.Commands
             var isSetupExe = Path.Combine(selectedPath, "Setup.exe");
             var isInstallerExe = Path.Combine(selectedPath, "ZentatoInstaller.exe");
 
-            var process = new Process();
+            using var process = new Process();
 
             if (File.Exists(isSetupExe))
             {

@@ -129,7 +129,7 @@ namespace ValreDex.Infraestructure.AttachBehavior
                     command = (ICommand)control.GetValue(MouseEnterProperty);
                 }
 
-                if (e.RoutedEvent.Name.Equals(eMouseEventName.PreviewMouseLeftButtonDown.ToString()))
+                if (e.RoutedEvent.Name.Equals(MouseLeftButtonDownProperty.Name))
                 {
                     //Get Associated Command
                     command = (ICommand)control.GetValue(MouseLeftButtonDownProperty);
@@ -162,7 +162,7 @@ namespace ValreDex.Infraestructure.AttachBehavior
                     command = (ICommand)panel.GetValue(MouseEnterProperty);
                 }
 
-                if (e.RoutedEvent.Name.Equals(eMouseEventName.PreviewMouseLeftButtonDown.ToString()))
+                if (e.RoutedEvent.Name.Equals(MouseLeftButtonDownProperty.Name))
                 {
                     //Get Associated Command
                     command = (ICommand)panel.GetValue(MouseLeftButtonDownProperty);

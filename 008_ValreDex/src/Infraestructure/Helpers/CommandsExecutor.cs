@@ -6,7 +6,7 @@ namespace ValreDex.Infraestructure.Helpers
 {
     public sealed class CommandsExecutor
     {
-        const string EXECUTOR = "SymeZa.ExecutorDeComandos.exe";
+        static readonly string EXECUTOR = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SymeZa.ExecutorDeComandos.exe");
 
         public static void Execute(string parameter)
         {
