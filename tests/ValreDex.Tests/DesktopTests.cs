@@ -203,12 +203,13 @@ namespace ValreDex.Tests
                 TestEnvironment.WaitFor(() => sink.Events.Any(e => e.Exception is CustomException<ProductsErrors>));
             }
 
-            // An error a command doesn't handle, such as an unreachable service, is still logged.
+            // An error a command doesn't handle (a product without a name) is logged.
             using (var desktop = new Desktop())
             {
-                desktop.Env.Backend.Dispose();
+                var products = Path.Combine(desktop.Env.DataFolder, "products.json");
+                File.WriteAllText(products, File.ReadAllText(products).Replace("\"Name\": \"Zentato Lite\"", "\"Name\": null"));
                 desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 101);
-                TestEnvironment.WaitFor(() => sink.Events.Any(e => e.Exception != null && e.RenderMessage().Contains(nameof(ValreDex.Commands.LoadProductsCommand))));
+                TestEnvironment.WaitFor(() => sink.Events.Any(e => e.Exception is NullReferenceException && e.RenderMessage().Contains(nameof(ValreDex.Commands.LoadProductsCommand))));
             }
         }
 

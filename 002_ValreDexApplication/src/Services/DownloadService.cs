@@ -330,7 +330,7 @@ namespace ValreDex.Application.Services
                 return token.Value;
             }
 
-            _semaphore.Wait();
+            await _semaphore.WaitAsync();
 
             token = _sasReadTokens.FirstOrDefault(s => s.Key == containerName);
             if (token.Value?.IsValid() ?? false)
