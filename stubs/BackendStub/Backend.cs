@@ -53,6 +53,9 @@ namespace BackendStub
 
         public int TokenLifetimeSeconds { get; set; }
 
+        /// <summary>How long each request waits before it is answered, so that a test can act while one is pending.</summary>
+        public int ReplyDelayMilliseconds { get; set; }
+
         public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
 
         public string BaseUri => $"http://127.0.0.1:{_port}/";
@@ -118,6 +121,7 @@ namespace BackendStub
 
         private void Handle(HttpListenerContext context)
         {
+            Thread.Sleep(ReplyDelayMilliseconds);
             var request = context.Request;
             var rawUrl = request.RawUrl;
             var queryStart = rawUrl.IndexOf('?');

@@ -44,6 +44,7 @@ namespace ValreDex.Tests
             TestEnvironment.WaitFor(() => desktop.Products.FilteredProducts.Count == 0 && !desktop.Main.IsModalOpen);
 
             // Clearing the account while its products load: they keep the id of their own account.
+            desktop.Env.Backend.ReplyDelayMilliseconds = 500;
             desktop.Products.SelectedAccount = desktop.Products.Accounts.Single(a => a.Id == 101);
             desktop.Products.SelectedAccount = null;
             TestEnvironment.WaitFor(() => desktop.Products.Products.Count == 3);
@@ -230,8 +231,12 @@ namespace ValreDex.Tests
                 }
                 Services = new ServiceCollection().AddDependencyInjection().BuildServiceProvider();
                 Main = Services.GetRequiredService<MainWindowViewModel>();
+                // The start loads the default account's products twice: when it selects the account, and after.
+                var loads = Products.FilteredProducts == null ? 0 : 1;
+                Products.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(ProductsViewModel.FilteredProducts)) Interlocked.Increment(ref loads); };
                 if (removedDataFile == null)
                 {
+                    TestEnvironment.WaitFor(() => loads == 2);
                     WaitForProducts();
                 }
             }
